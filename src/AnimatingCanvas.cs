@@ -1,0 +1,6 @@
+namespace TeltaNix.UI
+{
+	public class AnimatingCanvas : FadingCanvas
+	{
+	}
+}
