@@ -41,17 +41,19 @@ namespace TeltaNix.Assemble2D.Example
 		public static void Command (string line)
 		{
 			string[] w = (line + " - - -").Split (' ', StringSplitOptions.RemoveEmptyEntries);
-			GameObject target = GameObject.Find (w [1]);
 			if (w [0] == "pointer") {
 				Input.mousePosition = new Vector3 (float.Parse (w [1]), float.Parse (w [2]), 0f);
 			} else if (w [0] == "wait") {
 				Engine.Run (float.Parse (w [1]));
 			} else if (w [0] == "show") {
 				Engine.Show ();
-			} else if (w [0] == "send" && target == null) {
-				Console.WriteLine ("No active object " + w [1]);
-			} else if (w [0] == "send" && target.GetComponent<Button> ()?.interactable != false) {
-				target.SendMessage (w [2], w [3] == "-" ? null : w [3]);
+			} else if (w [0] == "send") {
+				GameObject target = GameObject.Find (w [1]);
+				if (target == null) {
+					Console.WriteLine ("No active object " + w [1]);
+				} else if (target.GetComponent<Button> ()?.interactable != false) {
+					target.SendMessage (w [2], w [3] == "-" ? null : w [3]);
+				}
 			}
 			Engine.Run (0.05f);
 		}
