@@ -106,7 +106,7 @@ namespace TeltaNix.Assemble2D.Example
 				item.missionSelectClip = new AudioClip ("select");
 				item.lockIcon = New (scene + "Lock", entry);
 			}
-			iTweenRatote gear = New ("Gear").AddComponent<iTweenRatote> ();
+			iTweenRotate gear = New ("Gear").AddComponent<iTweenRotate> ();
 			gear.amount = new Vector3 (0f, 0f, 1f);
 			gear.time = 4f;
 			gear.loopType = iTween.LoopType.loop;

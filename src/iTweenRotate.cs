@@ -5,7 +5,7 @@ namespace TeltaNix.Assemble2D
 	/// <summary>
 	/// Spins this object by amount every time seconds at a linear rate, repeating as loopType sets.
 	/// </summary>
-	public class iTweenRatote : MonoBehaviour
+	public class iTweenRotate : MonoBehaviour
 	{
 		public Vector3 amount;
 		public float time;
