@@ -154,11 +154,11 @@ namespace TeltaNix.Assemble2D
 			iapSuccess = true;
 		}
 
-		private void PositionCamera (Vector3 positon, float size, float duration, string oncomplete)
+		private void PositionCamera (Vector3 position, float size, float duration, string oncomplete)
 		{
 			// MoveTo reports completion to this object; the size is tweened separately because
 			// MoveTo does not change orthographicSize.
-			iTween.MoveTo (Camera.main.gameObject, iTween.Hash ("position", positon, "time", duration, "oncomplete", oncomplete, "oncompletetarget", gameObject));
+			iTween.MoveTo (Camera.main.gameObject, iTween.Hash ("position", position, "time", duration, "oncomplete", oncomplete, "oncompletetarget", gameObject));
 			iTween.ValueTo (gameObject, iTween.Hash ("from", Camera.main.orthographicSize, "to", size, "time", duration, "onupdate", "OnUpdateCameraSize"));
 		}
 
