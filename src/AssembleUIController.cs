@@ -75,8 +75,7 @@ namespace TeltaNix.Assemble2D
 			// The confirmation only appears before all steps are done; after that, or without a
 			// TipsManager, leaving is immediate.
 			if (!AssembleManager.instance.allDone && TipsManager.IsInstanceExists) {
-				TipsConfig tipsConfig;
-				tipsConfig = new TipsConfig ();
+				TipsConfig tipsConfig = new TipsConfig ();
 				tipsConfig.tips = LocalizationManager.instance.GetLocalizedValue (leaveTips);
 				tipsConfig.confirmText = LocalizationManager.instance.GetLocalizedValue (leaveConfirm);
 				tipsConfig.cancelText = LocalizationManager.instance.GetLocalizedValue (leaveCancel);
@@ -130,8 +129,7 @@ namespace TeltaNix.Assemble2D
 					}
 				}
 
-				TipsConfig tipsConfig;
-				tipsConfig = new TipsConfig ();
+				TipsConfig tipsConfig = new TipsConfig ();
 				tipsConfig.tips = LocalizationManager.instance.GetLocalizedValue (completeTips);
 				tipsConfig.confirmText = LocalizationManager.instance.GetLocalizedValue (completeConfirm);
 				tipsConfig.cancelText = LocalizationManager.instance.GetLocalizedValue (completeCancel);
@@ -148,8 +146,7 @@ namespace TeltaNix.Assemble2D
 		private void OnShowIapPrompt (string iapProduct)
 		{
 			if (TipsManager.IsInstanceExists) {
-				TipsConfig tipsConfig;
-				tipsConfig = new TipsConfig ();
+				TipsConfig tipsConfig = new TipsConfig ();
 				tipsConfig.tips = LocalizationManager.instance.GetLocalizedValue (iapPromptText);
 				tipsConfig.confirmText = LocalizationManager.instance.GetLocalizedValue (iapPromptConfirm);
 				tipsConfig.cancelText = LocalizationManager.instance.GetLocalizedValue (iapPromptCancel);
